@@ -17,12 +17,10 @@ namespace BepInEx
         {
             Guid = guid;
             Name = name;
-            Version = version;
         }
 
         public string Guid { get; }
         public string Name { get; }
-        public string Version { get; }
     }
 
     public abstract class BaseUnityPlugin
@@ -102,13 +100,8 @@ namespace BepInEx.Configuration
 
     public class ConfigDescription
     {
-        public ConfigDescription(string description, object acceptableValues)
-        {
-            Description = description;
-            AcceptableValues = acceptableValues;
-        }
+        public ConfigDescription(string description, object acceptableValues) => AcceptableValues = acceptableValues;
 
-        public string Description { get; }
         public object AcceptableValues { get; }
     }
 
