@@ -17,8 +17,9 @@ public static class Host
         }
         Load();
         LevelGenerator generator = Play(args[0], args[1], int.Parse(args[2]), args.Length > 4 ? args[4] : "");
+        int haulGoal = int.Parse(args[3]);
         foreach (ExtractionPoint point in generator.ExtractionPoints)
-            point.HaulGoalSet(int.Parse(args[3]));
+            point.HaulGoalSet(haulGoal);
 
         Console.WriteLine($"Extraction points spawned: {generator.ExtractionPoints.Count}");
         Console.WriteLine($"ExtractionAmount: {generator.ExtractionAmount}");
