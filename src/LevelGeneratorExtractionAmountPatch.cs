@@ -40,9 +40,9 @@ internal static class LevelGeneratorExtractionAmountPatch
         MethodInfo helper = AccessTools.Method(typeof(LevelGeneratorExtractionAmountPatch), nameof(ApplyExtractionCount));
 
         // Insert before the SemiFunc.IsLevelShop call. Local 1 is the generator in this machine.
-        int shopCall = code.FindIndex(code =>
-            code.opcode == OpCodes.Call &&
-            (code.operand as MethodInfo)?.Name == nameof(SemiFunc.IsLevelShop));
+        int shopCall = code.FindIndex(instruction =>
+            instruction.opcode == OpCodes.Call &&
+            (instruction.operand as MethodInfo)?.Name == nameof(SemiFunc.IsLevelShop));
         if (shopCall >= 0)
         {
             // The generator is pushed and consumed by the helper, so the stack is back to its
