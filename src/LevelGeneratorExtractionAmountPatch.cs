@@ -71,20 +71,20 @@ internal static class LevelGeneratorExtractionAmountPatch
             {
                 return;
             }
-            int authority = (int)ExtractionAmount.GetValue(generator);
+            int currentAmount = (int)ExtractionAmount.GetValue(generator);
             int desired = Plugin.EnsureTargetCount();
             // The truck point is not counted in the field, so a total of 3 stores 2 and a total of
             // 1 stores 0.
-            int desiredAuthority = Math.Max(0, desired - 1);
-            if (authority == desiredAuthority)
+            int desiredAmount = Math.Max(0, desired - 1);
+            if (currentAmount == desiredAmount)
             {
-                Plugin.Log.LogInfo($"[ExtractionRandomizerPlus] ExtractionAmount already {desiredAuthority} " +
+                Plugin.Log.LogInfo($"[ExtractionRandomizerPlus] ExtractionAmount already {desiredAmount} " +
                                    $"(total {desired} incl. truck extraction)");
                 return;
             }
             // Any failure here is logged and generation continues with the native count.
-            ExtractionAmount.SetValue(generator, desiredAuthority);
-            Plugin.Log.LogInfo($"[ExtractionRandomizerPlus] ExtractionAmount: {authority} -> {desiredAuthority} " +
+            ExtractionAmount.SetValue(generator, desiredAmount);
+            Plugin.Log.LogInfo($"[ExtractionRandomizerPlus] ExtractionAmount: {currentAmount} -> {desiredAmount} " +
                                $"(total {desired} incl. truck extraction)");
         }
         catch (Exception e)
